@@ -65,6 +65,36 @@ namespace Tests
         }
 
         [Fact]
+        public void WriteLogAddsLinesOnlyWhileTheLogIsOn()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            LogState.EnableLog(folder);
+            try
+            {
+                SetLicenseInNewAppDomain();
+            }
+            finally
+            {
+                LogState.DisableLog();
+            }
+            string logFile = Directory.GetFiles(folder)[0];
+            string log = File.ReadAllText(logFile);
+            Assert.Contains("WriteLicenseToRegistry: wrinting values Company: Acme Key: *** to key", log);
+
+            SetLicenseInNewAppDomain();
+            Assert.Equal(log, File.ReadAllText(logFile));
+        }
+
+        // Log reads LogState once, when it is first touched
+        private static void SetLicenseInNewAppDomain()
+        {
+            AppDomain domain = AppDomain.CreateDomain("log", null, AppDomain.CurrentDomain.SetupInformation);
+            domain.DoCallBack(() => License.SetLicense("Acme", "K1"));
+            AppDomain.Unload(domain);
+        }
+
+        [Fact]
         public void WriteTimestampWritesTodayBesideTheLicenseFile()
         {
             string licenseFilePath = UserSettings.GetIppLicenseFilePath();

@@ -173,7 +173,7 @@ namespace IsolatorPP.Configuration
             {
                 user = EnvironmentVariableTarget.User;
             }
-            Log.WriteLog("Environment varialbe IPP_LICENSE_FILE = ", Environment.GetEnvironmentVariable(IPP_LICENSE_FILE_ENV, user));
+            Log.WriteLog("Environment varialbe IPP_LICENSE_FILE = {0}", Environment.GetEnvironmentVariable(IPP_LICENSE_FILE_ENV, user));
 
             Log.WriteLog("MigrateLicense calling WriteLicenseToRegistry");
             WriteLicenseToRegistry(company, licenseKey);
