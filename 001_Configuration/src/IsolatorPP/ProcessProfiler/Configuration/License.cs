@@ -44,7 +44,7 @@ namespace IsolatorPP.Configuration
 
         public static LicenseData GetLicenseData()
         {
-            LicenseData license = GetLicenseFromRgistry();
+            LicenseData license = GetLicenseFromRegistry();
             if (license == null)
             {
                 string ippLicenseFilePath = UserSettings.GetIppLicenseFilePath();
@@ -65,19 +65,19 @@ namespace IsolatorPP.Configuration
             return true;
         }
 
-        private static LicenseData GetLicenseFromRgistry()
+        private static LicenseData GetLicenseFromRegistry()
         {
-            RegistryKey hklm = GetIsolatorKey();
-            if (hklm == null)
+            RegistryKey isolatorKey = GetIsolatorKey();
+            if (isolatorKey == null)
             {
                 return null;
             }
 
             LicenseData licenseData = new LicenseData();
-            using (hklm)
+            using (isolatorKey)
             {
-                licenseData.Company = hklm.GetValue(COMPANY_KEY) as string;
-                licenseData.Key = hklm.GetValue(LICENSE_KEY) as string;
+                licenseData.Company = isolatorKey.GetValue(COMPANY_KEY) as string;
+                licenseData.Key = isolatorKey.GetValue(LICENSE_KEY) as string;
             }
 
             return licenseData;
@@ -107,53 +107,53 @@ namespace IsolatorPP.Configuration
 
         private static RegistryKey GetIsolatorKey()
         {
-            RegistryKey keyHklm;
+            RegistryKey isolatorKey;
             if (IsAdmin())
             {
                 Log.WriteLog("GetIsolatorKey: user is admin");
-                keyHklm = Registry.LocalMachine.OpenSubKey(TYPEMOCK_KEY);
+                isolatorKey = Registry.LocalMachine.OpenSubKey(TYPEMOCK_KEY);
             }
             else
             {
                 Log.WriteLog("GetIsolatorKey: user is not admin");
-                keyHklm = Registry.CurrentUser.OpenSubKey(TYPEMOCK_KEY);
+                isolatorKey = Registry.CurrentUser.OpenSubKey(TYPEMOCK_KEY);
             }
-            string keyResult = keyHklm == null ? "GetIsolatorKey: key = null" : "GetIsolatorKey: key = " + keyHklm;
+            string keyResult = isolatorKey == null ? "GetIsolatorKey: key = null" : "GetIsolatorKey: key = " + isolatorKey;
             Log.WriteLog(keyResult);
-            return keyHklm;
+            return isolatorKey;
         }
 
         private static RegistryKey CreateIsolatorKey()
         {
-            RegistryKey keyHklm;
+            RegistryKey isolatorKey;
             if (IsAdmin())
             {
                 Log.WriteLog("CreateIsolatorKey: admin");
-                keyHklm = Registry.LocalMachine.CreateSubKey(TYPEMOCK_KEY);
+                isolatorKey = Registry.LocalMachine.CreateSubKey(TYPEMOCK_KEY);
             }
             else
             {
                 Log.WriteLog("CreateIsolatorKey: no admin");
-                keyHklm = Registry.CurrentUser.CreateSubKey(TYPEMOCK_KEY);
+                isolatorKey = Registry.CurrentUser.CreateSubKey(TYPEMOCK_KEY);
             }
-            string keyResult = keyHklm == null ? "key = null" : "key = " + keyHklm;
+            string keyResult = isolatorKey == null ? "key = null" : "key = " + isolatorKey;
             Log.WriteLog("CreateIsolatorKey: {0}", keyResult);
-            return keyHklm;
+            return isolatorKey;
         }
 
         private static bool IsLicenseInRegistry()
         {
-            RegistryKey hklm = GetIsolatorKey();
+            RegistryKey isolatorKey = GetIsolatorKey();
             
-            if (hklm == null)
+            if (isolatorKey == null)
             {
                 return false;
             }
 
             //check that both license values are saved in registry
-            using (hklm)
+            using (isolatorKey)
             {
-                if (hklm.GetValue(COMPANY_KEY) == null || hklm.GetValue(LICENSE_KEY) == null)
+                if (isolatorKey.GetValue(COMPANY_KEY) == null || isolatorKey.GetValue(LICENSE_KEY) == null)
                 {
                     return false;
                 }
@@ -164,21 +164,21 @@ namespace IsolatorPP.Configuration
 
         private static void MigrateLicense(string company, string licenseKey)
         {
-            EnvironmentVariableTarget user;
+            EnvironmentVariableTarget target;
             if (IsAdmin())
             {
-                user = EnvironmentVariableTarget.Machine;
+                target = EnvironmentVariableTarget.Machine;
             }
             else
             {
-                user = EnvironmentVariableTarget.User;
+                target = EnvironmentVariableTarget.User;
             }
-            Log.WriteLog("Environment varialbe IPP_LICENSE_FILE = {0}", Environment.GetEnvironmentVariable(IPP_LICENSE_FILE_ENV, user));
+            Log.WriteLog("Environment varialbe IPP_LICENSE_FILE = {0}", Environment.GetEnvironmentVariable(IPP_LICENSE_FILE_ENV, target));
 
             Log.WriteLog("MigrateLicense calling WriteLicenseToRegistry");
             WriteLicenseToRegistry(company, licenseKey);
 
-            RemoveIppLicenseEnvironmentVariable(user);
+            RemoveIppLicenseEnvironmentVariable(target);
 
 
         }
@@ -186,17 +186,17 @@ namespace IsolatorPP.Configuration
         private static void WriteLicenseToRegistry(string company, string licenseKey)
         {
             Log.WriteLog("WriteLicenseToRegistry");
-            using (RegistryKey hklm = CreateIsolatorKey())
+            using (RegistryKey isolatorKey = CreateIsolatorKey())
             {
-                Log.WriteLog("WriteLicenseToRegistry: wrinting values Company: {0} Key: {1} to key {2}", company, "***", hklm == null ? "null" : hklm.ToString());
-                hklm.SetValue(COMPANY_KEY, company);
-                hklm.SetValue(LICENSE_KEY, licenseKey);
+                Log.WriteLog("WriteLicenseToRegistry: wrinting values Company: {0} Key: {1} to key {2}", company, "***", isolatorKey == null ? "null" : isolatorKey.ToString());
+                isolatorKey.SetValue(COMPANY_KEY, company);
+                isolatorKey.SetValue(LICENSE_KEY, licenseKey);
             }
         }
 
-        private static void RemoveIppLicenseEnvironmentVariable(EnvironmentVariableTarget user)
+        private static void RemoveIppLicenseEnvironmentVariable(EnvironmentVariableTarget target)
         {
-            Environment.SetEnvironmentVariable(IPP_LICENSE_FILE_ENV, string.Empty, user);
+            Environment.SetEnvironmentVariable(IPP_LICENSE_FILE_ENV, string.Empty, target);
         }
 
         private static bool IsAdmin()

@@ -40,8 +40,8 @@ namespace IsolatorPP.Configuration
 
         private static string GetIppFolder()
         {
-            string localAppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-            string ippConfigFolder = Path.Combine(localAppData, TYPEMOCK_ISOLATOR_SUB_FOLDER);
+            string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
+            string ippConfigFolder = Path.Combine(appData, TYPEMOCK_ISOLATOR_SUB_FOLDER);
             Directory.CreateDirectory(ippConfigFolder);
             return ippConfigFolder;
         }
