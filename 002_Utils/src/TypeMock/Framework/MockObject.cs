@@ -19,15 +19,14 @@ namespace TypeMock.Generic
 		internal static void InitGenericMockCreator()
 		{
 			if (s_creatorDelegate == null) {
-				MockObject.CreatorDelegate creatorDelegate = delegate(TypeMock.Mock staticMock, Type type,
-				                                                      Constructor mockConstructors) {
+				s_creatorDelegate = delegate(TypeMock.Mock staticMock, Type type,
+				                             Constructor mockConstructors) {
 					Type mockObjectType = typeof(MockObject<>).MakeGenericType(
 													new Type[1]{type});
 					return (MockObject) Activator.CreateInstance(mockObjectType, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null,
 					                                             new object[2]{staticMock, mockConstructors},
 					                                             null);
 				};
-				s_creatorDelegate = creatorDelegate;
 			}
 			ChangeMockObjectCreation(s_creatorDelegate);
 		}
